@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour; only attachable as a component.
+/// </summary>
+public class GuiStatic : MonoBehaviour {
+	
+}
