@@ -76,6 +76,7 @@ public class Comms : MonoBehaviour
 	
 	public void Disconnect()
 	{ 
+		DisconnectOpponent();
 	}
 	
 	void Update()

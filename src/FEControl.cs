@@ -162,6 +162,22 @@ public class FEControl : MonoBehaviour {
 	
 	void Update () {
 		gText.text = GCinterface.CommsInterface.OpponentPlayerID + " / " + GCinterface.CommsInterface.InfoText;
+		
+		// Once connected, sends this player's car (colour digit, then car digit) and track once.
+		if (SendData) {
+			SendData = false;
+			GCinterface.CommsInterface.SendMessageToOpponent("opponentcar", "" + GCinterface.SelectedCarColour + GCinterface.SelectedCarIndex);
+			GCinterface.CommsInterface.SendTrack(GCinterface.GetTrackBuildString(GCinterface.SelectedTrackIndex), GCinterface.Laps);
+		}
+		
+		// The opponent's car and track can arrive before this side's "connected", so the race
+		// waits for the match too.
+		if (GotCar && GotTrack && GCinterface.CommsInterface.Multiplayer) {
+			GotCar = false;
+			GotTrack = false;
+			PlayerPrefs.SetString("Load", "scene_game");
+			ChangeScreen(Screens.Loading);
+		}
 	}
 	
 	void FixedUpdate() {

@@ -417,12 +417,12 @@ public class GuiController : MonoBehaviour
 	}
 		
 	//-------------------------
-	public void UseRealTime (string _name , bool _UseRealTime)
+	public void UseRealTime (string _name , bool setreal)
 	{
 		int gonum = FindObject (_name);
 		if (gonum >= 0)
 		{
-			GuiObjects [gonum]._object.SetUseRealTime(_UseRealTime);
+			GuiObjects [gonum]._object.SetUseRealTime(setreal);
 		}
 	}
 		
@@ -438,12 +438,12 @@ public class GuiController : MonoBehaviour
 	}
 	
 	//-------------------------
-	public void DoubleCollision(string _name, bool _double)
+	public void DoubleCollision(string _name, bool setCollide)
 	{
 		int gonum = FindObject (_name);
 		if (gonum >= 0)
 		{
-			GuiObjects [gonum]._object.DoubleCollision(_double);
+			GuiObjects [gonum]._object.DoubleCollision(setCollide);
 		}
 	}
 	

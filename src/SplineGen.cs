@@ -110,9 +110,9 @@ public class SplineGen : MonoBehaviour {
 		}
 		
 	
-		float gap=CalcPoints(NewPoints,slinepoints,BestStep,NumPoints,true);
+		float finalGap=CalcPoints(NewPoints,slinepoints,BestStep,NumPoints,true);
 		
-		Debug.Log(gap-BestStep);
+		Debug.Log(finalGap-BestStep);
 		
 		// The first and last points are repeated at both ends so the Catmull-Rom spline has
 		// neighbours at the loop seam.

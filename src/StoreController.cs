@@ -32,8 +32,8 @@ public class StoreController : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		
-	
+		GameObject InterfaceObject = GameObject.FindWithTag("Interface");
+		GCinterface = (Interface)InterfaceObject.GetComponent(typeof(Interface));
 	}
 	
 	void OnDisable()
