@@ -309,7 +309,8 @@ namespace UnityEngine
 					Renderer r = c as Renderer;
 					if (r != null && r.enabled && r.spriteName != null)
 					{
-						Camera cam = r.spriteCamera ?? Camera.main;
+						GameObject guiCamera = GameObject.FindWithTag("GuiCamera");
+						Camera cam = r.spriteCamera ?? (guiCamera != null ? guiCamera.GetComponent<Camera>() : Camera.main);
 						if (cam == null) continue;
 						Bounds b = r.bounds;
 						Vector3 lo = cam.WorldToScreenPoint(b.min), hi = cam.WorldToScreenPoint(b.max);
