@@ -9,7 +9,6 @@ public static partial class Host
 	{
 		Camera main, gui;
 		CommonObjects(out main, out gui);
-		float right = Screen.width / 2f, top = Screen.height / 2f;
 
 		// The camera, its orbit around the track centre and its fixed points.
 		CameraController cam = main.gameObject.AddComponent<CameraController>();
@@ -26,26 +25,26 @@ public static partial class Host
 		// The start lights: a board, the red and green lamps and a 3x5 grid of LEDs (row by row, top first).
 		GameObject lights = Obj("StartLights");
 		GuiStartControl start = lights.AddComponent<GuiStartControl>();
-		start.Board = GuiSprite("board", lights, gui, 120, 130, 0, top - 75);
-		start.Red = GuiSprite("red", lights, gui, 24, 24, -35, top - 30);
-		start.Green = GuiSprite("green", lights, gui, 24, 24, 35, top - 30);
+		start.Board = GuiSprite("board", lights, gui, 120, 130, 0, 85);
+		start.Red = GuiSprite("red", lights, gui, 24, 24, -35, 130);
+		start.Green = GuiSprite("green", lights, gui, 24, 24, 35, 130);
 		start.Leds = new PackedSprite[15];
 		for (int i = 0; i < 15; i++)
-			start.Leds[i] = GuiSprite("led" + i, lights, gui, 14, 14, (i % 3 - 1) * 16, top - 60 - i / 3 * 16);
+			start.Leds[i] = GuiSprite("led" + i, lights, gui, 14, 14, (i % 3 - 1) * 16, 100 - i / 3 * 16);
 		foreach (PackedSprite s in lights.GetComponentsInChildren<PackedSprite>()) s.Hide(true);
 
-		// The throttle: dial, slider and thumb on the right, 20 speed bars (laid out for 480x320, scaled in Start).
+		// The throttle: dial, slider and thumb on the right, 20 speed bars (which its Start scales to the screen).
 		GameObject throttleObject = Obj("Throttle");
 		GuiThrottleControl throttle = throttleObject.AddComponent<GuiThrottleControl>();
 		throttle.GuiCamera = gui;
-		throttle.Dial = GuiSprite("dial", throttleObject, gui, 90, 90, right - 55, 55 - top).gameObject;
+		throttle.Dial = GuiSprite("dial", throttleObject, gui, 90, 90, 185, -105).gameObject;
 		throttle.Needle = Obj("Needle", throttle.Dial).transform;
-		throttle.AnalogBackGround = GuiSprite("slider", throttleObject, gui, 64, 220, right - 40, -30).gameObject;
-		throttle.AnalogThumb = GuiSprite("thumb", throttleObject, gui, 56, 48, right - 40, -116).gameObject;
+		throttle.AnalogBackGround = GuiSprite("slider", throttleObject, gui, 64, 220, 200, -30).gameObject;
+		throttle.AnalogThumb = GuiSprite("thumb", throttleObject, gui, 56, 48, 200, -116).gameObject;
 		throttle.SpeedGO = Obj("Speed", throttleObject);
 		throttle.SpeedBars = new PackedSprite[20];
 		for (int i = 0; i < 20; i++)
-			throttle.SpeedBars[i] = GuiSprite("bar" + i, throttle.SpeedGO, gui, 20, 6, 150, -135 + i * 10);
+			throttle.SpeedBars[i] = GuiSprite("bar" + i, throttle.SpeedGO, gui, 20, 6, 120, -135 + i * 10, false);
 		throttle.SpeedText = Text("SpeedText", throttleObject);
 		throttle.SpeedText2 = Text("SpeedText2", throttleObject);
 
@@ -72,10 +71,11 @@ public static partial class Host
 
 		// Last, so that the listeners of "trackbuilt" and "startgame" are in place when its Start sends them.
 		GameObject gcObject = Obj("GameController", null, "GameController");
-		GameObject[] pins = { Obj("Pin0", gcObject), Obj("Pin1", gcObject) };
+		GameObject[] pins = { Obj("Pin0", gcObject, null, -0.78f), Obj("Pin1", gcObject, null, 0.78f) };
 		foreach (GameObject pin in pins) pin.AddComponent<Rigidbody>().isKinematic = true;
 		GameObject lcd = Box("LCD", null, new Vector3(-4, 0, 0), new Vector3(4, 2, 0.2f));
 		lcd.transform.position = new Vector3(0, 5, 60);
+		AudioSource[] sounds = { Sound("CompleteLap", gcObject), Sound("BestLap", gcObject), Sound("Win", gcObject) };
 		GameController game = Add<GameController>(gcObject);
 		gcObject.AddComponent<GUIText>().enabled = false;
 		game.InterfacePrefab = InterfacePrefab();
@@ -89,7 +89,7 @@ public static partial class Host
 		game.Pins = pins;
 		game.ShadowProjectors = new[] { Obj("Shadow0").AddComponent<LinkPosition>(), Obj("Shadow1").AddComponent<LinkPosition>() };
 		game.BrakeLight = new Transform[4];
-		for (int i = 0; i < 4; i++) game.BrakeLight[i] = GuiSprite("brakelight", null, gui, 16, 16, Screen.width * 2, Screen.height * 2).transform;
+		for (int i = 0; i < 4; i++) game.BrakeLight[i] = GuiSprite("brakelight", null, gui, 16, 16, 960, 640).transform;
 		game.LapTimeColor = new Color(0.95f, 0.81f, 0.18f, 1);
 		game.Flag = Obj("Flag", null, null, 0.5f, 0.5f);
 		game.Flag.AddComponent<GUITexture>().pixelInset = new Rect(-64, -64, 128, 128);
@@ -106,15 +106,16 @@ public static partial class Host
 		game.WinSlide = win;
 		game.DisconnectMessage = GuiSprite("disconnect", null, gui, 200, 40, 0, 0);
 		game.DisconnectMessage.Hide(true);
-		game.CompleteLap = Sound("CompleteLap", gcObject);
-		game.BestLap = Sound("BestLap", gcObject);
-		game.Win = Sound("Win", gcObject);
+		game.CompleteLap = sounds[0];
+		game.BestLap = sounds[1];
+		game.Win = sounds[2];
 	}
 
-	/// <summary>A sprite drawn through the GUI camera, at x,y pixels from the screen centre.</summary>
-	static PackedSprite GuiSprite(string name, GameObject parent, Camera gui, float w, float h, float x, float y)
+	/// <summary>A sprite drawn through the GUI camera, at x,y pixels from the screen centre, laid out for 480x320 and scaled to the screen.</summary>
+	static PackedSprite GuiSprite(string name, GameObject parent, Camera gui, float w, float h, float x, float y, bool scale = true)
 	{
-		PackedSprite s = Sprite(name, parent, w, h, x, y).GetComponent<PackedSprite>();
+		float sx = scale ? Screen.width / 480f : 1, sy = scale ? Screen.height / 320f : 1;
+		PackedSprite s = Sprite(name, parent, w * sx, h * sy, x * sx, y * sy).GetComponent<PackedSprite>();
 		s.SetCamera(gui);
 		return s;
 	}

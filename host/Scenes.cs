@@ -100,6 +100,7 @@ public static partial class Host
 		Interface i = go.AddComponent<Interface>();
 		i.AchievementInterface = go.AddComponent<GameCenterInterface>();
 		GameObject popup = Engine.Asset("AchievementPopup");
+		popup.AddComponent<GUIText>().font = font;
 		popup.AddComponent<AchievementPopup>();
 		i.AchievementInterface.PopupPrefab = popup.GetComponent<AchievementPopup>();
 		i.StoreInterface = go.AddComponent<StoreController>();
@@ -153,21 +154,29 @@ public static partial class Host
 		};
 		p.LeftSpline = new Transform[n];
 		p.RightSpline = new Transform[n];
-		Bounds b = new Bounds(Vector3.zero, Vector3.zero);
 		for (int i = 0; i < n; i++)
 		{
 			p.LeftSpline[i] = Obj("L" + i, go, null, at((float)i / n, -lane).x, 0, at((float)i / n, -lane).z).transform;
 			p.RightSpline[i] = Obj("R" + i, go, null, at((float)i / n, lane).x, 0, at((float)i / n, lane).z).transform;
 		}
-		for (int i = 0; i <= 8; i++)
-		{
-			b.Encapsulate(at(i / 8f, -halfWidth));
-			b.Encapsulate(at(i / 8f, halfWidth));
-		}
 		Vector3 exit = at(1, 0);
 		p.LinkOut = Obj("LinkOut", go, null, exit.x, 0, exit.z).transform;
 		p.LinkOut.localRotation = Quaternion.Euler(0, angle, 0);
-		p.Model = Box("Model", go, b.min, b.max + new Vector3(0, 0.1f, 0));
+		// The model: a slab 3.1 wide and 0.1 thick along the piece, in eight segments.
+		const int K = 8;
+		Vector3[] v = new Vector3[4 * (K + 1)];
+		int[] tri = new int[12 * K];
+		for (int j = 0; j <= K; j++)
+		{
+			Vector3 l = at((float)j / K, -halfWidth), r = at((float)j / K, halfWidth), up = new Vector3(0, 0.1f, 0);
+			v[4 * j] = l; v[4 * j + 1] = r; v[4 * j + 2] = l + up; v[4 * j + 3] = r + up;
+			if (j == K) break;
+			int a0 = 4 * j, a1 = 4 * (j + 1);
+			Array.Copy(new[] { a0 + 2, a0 + 3, a1 + 2, a0 + 3, a1 + 3, a1 + 2, a0, a1, a0 + 1, a0 + 1, a1, a1 + 1 }, 0, tri, 12 * j, 12);
+		}
+		p.Model = Obj("Model", go);
+		p.Model.AddComponent<MeshFilter>().mesh = new Mesh { name = name, vertices = v, normals = new Vector3[v.Length], triangles = tri };
+		p.Model.AddComponent<MeshRenderer>();
 		p.Model.AddComponent<Collider>();
 		return p;
 	}

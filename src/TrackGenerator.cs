@@ -686,7 +686,7 @@ public class TrackGenerator : MonoBehaviour {
 	public string GetNameFromString(string s){
 		ArrayList al = new ArrayList();
 		al = TextScanner.Scan("%s=%i",s);
-		string n = al[0].ToString();
+		string n = al[0].ToString().Split('@')[0];
 		n = n.Replace("_", " ");
 		return n;
 	}

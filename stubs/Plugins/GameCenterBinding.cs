@@ -1,4 +1,4 @@
-// Stand-in for the Game Center plugin (sign-in, achievements, leaderboards): one local player named by GAME_PLAYER, no server.
+// Stand-in for the Game Center plugin (sign-in, achievements, leaderboards): one local player named by GAME_PLAYER; no server, so no lap records ever arrive.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,13 +12,7 @@ public enum GameCenterLeaderboardTimeScope
 
 public class GameCenterPlayer
 {
-	public string playerId;
 	public string alias;
-
-	public override string ToString()
-	{
-		return alias + " (" + playerId + ")";
-	}
 }
 
 public class GameCenterAchievement
@@ -32,28 +26,9 @@ public class GameCenterAchievement
 	}
 }
 
-/// <summary>One entry of a leaderboard.</summary>
-public class GameCenterScore
-{
-	public string leaderboardId;
-	public string playerId;
-	public string alias;
-	public long value;
-	public string formattedValue;
-	public int rank;
-}
-
 public static class GameCenterBinding
 {
 	static readonly List<GameCenterAchievement> achievements = new List<GameCenterAchievement>();
-
-	/// <summary>Raised with a board's scores when retrieveScores is answered. There is no server,
-	/// so it is never raised.</summary>
-	public static event Action<List<GameCenterScore>> scoresLoaded
-	{
-		add { }
-		remove { }
-	}
 
 	public static bool isGameCenterAvailable()
 	{
@@ -92,17 +67,6 @@ public static class GameCenterBinding
 	public static void showAchievements()
 	{
 		Debug.Log("Game Center achievements: " + (achievements.Count == 0 ? "none" : string.Join(", ", achievements)));
-	}
-
-	public static void reportScore(long score, string leaderboardId)
-	{
-		Debug.Log("Game Center: score " + score + " on " + leaderboardId);
-	}
-
-	/// <summary>Asks for a board's scores; the answer would come through scoresLoaded.</summary>
-	public static void retrieveScores(string leaderboardId, GameCenterLeaderboardTimeScope timeScope)
-	{
-		Debug.Log("Game Center: scores of " + leaderboardId + " (" + timeScope + ") asked for; no server answers");
 	}
 
 	public static void showLeaderboardWithTimeScope(GameCenterLeaderboardTimeScope timeScope)

@@ -54,7 +54,7 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		Component owner;
+		internal Component owner;
 		/// <summary>The filter's own copy of its mesh, made on first use, as on the engine.</summary>
 		public Mesh mesh
 		{
@@ -71,7 +71,7 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material sharedMaterial = new Material();
-		Component owner;
+		internal Component owner;
 		/// <summary>A sprite's quad: its width and height, centred on the transform (set by the sprite plugin).</summary>
 		public Vector2 spriteSize;
 		/// <summary>What the screen listing shows for a sprite; null when this is not a sprite.</summary>
@@ -237,6 +237,33 @@ namespace UnityEngine
 	{
 		public bool enabled = true, isTrigger;
 		public Bounds bounds { get { return Geometry.WorldBounds(gameObject); } }
+
+		// The ray against the mesh's triangles in the collider's own space; the world box when there are none.
+		internal bool Raycast(Ray ray, out float distance)
+		{
+			MeshFilter mf = GetComponent<MeshFilter>();
+			Mesh m = mf != null ? mf.sharedMesh : null;
+			if (m == null || m.triangles.Length < 3) return bounds.IntersectRay(ray, out distance);
+			Vector3 o = transform.InverseTransformPoint(ray.origin), dir = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
+			float best = float.PositiveInfinity;
+			for (int i = 0; i + 2 < m.triangles.Length; i += 3)
+			{
+				Vector3 p0 = m.vertices[m.triangles[i]], e1 = m.vertices[m.triangles[i + 1]] - p0, e2 = m.vertices[m.triangles[i + 2]] - p0;
+				Vector3 pv = Vector3.Cross(dir, e2);
+				float det = Vector3.Dot(e1, pv);
+				if (Mathf.Abs(det) < 1e-12f) continue;
+				Vector3 tv = o - p0;
+				float u = Vector3.Dot(tv, pv) / det;
+				if (u < 0 || u > 1) continue;
+				Vector3 qv = Vector3.Cross(tv, e1);
+				float w = Vector3.Dot(dir, qv) / det;
+				if (w < 0 || u + w > 1) continue;
+				float t = Vector3.Dot(e2, qv) / det;
+				if (t >= 0 && t < best) best = t;
+			}
+			distance = best < float.PositiveInfinity ? Vector3.Distance(ray.origin, transform.TransformPoint(o + dir * best)) : 0;
+			return best < float.PositiveInfinity;
+		}
 	}
 
 	public class BoxCollider : Collider { }
@@ -264,7 +291,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		/// <summary>Every live collider whose bounds the ray crosses within distance.</summary>
+		/// <summary>Every live collider whose box the ray crosses within distance.</summary>
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance)
 		{
 			Ray ray = new Ray(origin, direction);
@@ -273,7 +300,7 @@ namespace UnityEngine
 			{
 				Collider c = (Collider)o;
 				float d;
-				if (c.enabled && c.bounds.IntersectRay(ray, out d) && d <= distance)
+				if (c.enabled && c.Raycast(ray, out d) && d <= distance)
 					hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) });
 			}
 			return hits.ToArray();

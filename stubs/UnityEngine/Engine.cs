@@ -276,6 +276,9 @@ namespace UnityEngine
 				cc.gameObject = g;
 				cc.ResetState();
 				if (cc is Transform) ((Transform)cc).ResetLinks();
+				// A copy shares its original's mesh and material until it first asks for its own.
+				if (cc is MeshFilter) ((MeshFilter)cc).owner = null;
+				if (cc is Renderer) ((Renderer)cc).owner = null;
 				map[c] = cc;
 				g.components.Add(cc);
 			}

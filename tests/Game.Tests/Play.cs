@@ -10,7 +10,19 @@ using Xunit;
 /// <summary>Drives the game as the host does: its scene builders on the engine stand-in, host commands, frames without pacing.</summary>
 public static class Play
 {
-	static Play() { Environment.SetEnvironmentVariable("GAME_FAST", "1"); }
+	/// <summary>The loopback port that the game's web requests go to (the engine's WWW reads http_proxy once, at its
+	/// first request); nothing listens there but the web server stand-in that a test starts.</summary>
+	public static readonly int WebPort;
+
+	static Play()
+	{
+		Environment.SetEnvironmentVariable("GAME_FAST", "1");
+		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		WebPort = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + WebPort);
+	}
 
 	/// <summary>A fresh game: nothing left of the last one, its own prefs file, the front end loaded and settled.</summary>
 	public static string Start(string prefs = null)
