@@ -298,6 +298,7 @@ public static partial class Host
 		s.MultiplayerMode = multiplayer;
 		s.Slider = Obj("Slider", go);
 		s.Cars = new Car[4];
+		s.Min = -3 * s.XModulo;   // the drag reaches the last car (Max 0: the first)
 		for (int i = 0; i < 4; i++)
 		{
 			Car car = CarPrefab(i);

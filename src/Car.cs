@@ -901,7 +901,7 @@ public class Car : MonoBehaviour
             }
             else
             {
-                if (SplineCounter < A && SplineCounter > B) return true;
+                if (SplineCounter > A || SplineCounter < B) return true;
             }
         }
         return false;

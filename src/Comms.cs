@@ -122,6 +122,7 @@ public class Comms : MonoBehaviour
 
 			HiText = "-";
 		}
+		OpponentPlayerID = id;	// Game Center's id of the peer; its own ReceiveID may come after its OK
 		
 		HiText = string.Empty;
 		

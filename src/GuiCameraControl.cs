@@ -38,12 +38,13 @@ public class GuiCameraControl : MonoBehaviour
 	void OnDisable()
 	{
 		Messenger.RemoveListener("startgame",StartGame);	
+		Messenger<TouchInformation>.RemoveListener("TouchTap",TouchTap);
 	}
 	
 	void StartGame()
 	{
 		GC.SetPosition("camera",new Vector3(-.4f,-.4f,0));
-		// Taps are only listened for after the start; this listener is never removed in OnDisable.
+		// Taps are only listened for after the start.
 		Messenger<TouchInformation>.AddListener("TouchTap",TouchTap);	
 	}
 	
