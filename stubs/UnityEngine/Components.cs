@@ -183,17 +183,10 @@ namespace UnityEngine
 		public Font font;
 	}
 
-	public class Light : Behaviour
-	{
-		public Color color = Color.white;
-		public float intensity = 1;
-	}
-
 	/// <summary>Counts what it emits.</summary>
 	public class ParticleEmitter : Component
 	{
 		public bool enabled = true;
-		public bool emit;
 		public int emitted;
 		public void Emit(int count) { emitted += count; }
 		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { emitted++; }
@@ -203,7 +196,6 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
 		public float volume = 1, pitch = 1;
 		public bool loop, mute;
 		public bool isPlaying { get; private set; }
@@ -218,7 +210,6 @@ namespace UnityEngine
 		public bool isKinematic, useGravity = true;
 		public Vector3 velocity, angularVelocity;
 		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-		public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force) { velocity += f; }
 		public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) { velocity += transform.TransformDirection(f); }
 		public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force) { angularVelocity += t; }
 		public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) { angularVelocity += transform.TransformDirection(t); }
@@ -266,8 +257,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class BoxCollider : Collider { }
-	public class MeshCollider : Collider { }
 
 	public struct ContactPoint
 	{

@@ -42,7 +42,6 @@ namespace UnityEngine
 			foreach (GameObject go in all.ToArray())
 				if (go.live && go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
 			all.RemoveAll(go => go.destroyed);
-			Application.loadedLevelName = name;
 			wakeQueue = new List<Component>();
 			try { scenes[name](); }
 			finally

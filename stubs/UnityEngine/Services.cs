@@ -209,7 +209,6 @@ namespace UnityEngine
 	{
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static string loadedLevelName { get; internal set; }
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
