@@ -177,7 +177,8 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	/// <summary>An HTTP GET in the background; the standard http_proxy variable decides where it goes.</summary>
+	/// <summary>An HTTP GET in the background, through the web server that the standard http_proxy variable names;
+	/// without it the request fails at once and is logged, so nothing leaves this machine.</summary>
 	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -188,6 +189,13 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("http_proxy")))
+			{
+				_error = "no web server set (http_proxy)";
+				Debug.Log("WWW " + url + " failed: " + _error);
+				done = true;
+				return;
+			}
 			client.GetStringAsync(url).ContinueWith(t =>
 			{
 				if (t.IsFaulted || t.IsCanceled)
