@@ -106,20 +106,15 @@ public class TrackEditor : MonoBehaviour
 
 		if (GC.CheckForTap("Add", X, Y))
 		{
-			if (TrackGen.GetNumberUsed(Kind) < TrackGen.GetPieceCount(Kind))
-			{
-				GC.SetText("Info", "");
-				TrackPiece TP = TrackGen.CreateFloatingTrack(Kind);
-				TP.FlyToCenterAndDestroy(TrackGen.GetTargetNextPosition(), FlyTime);
-				TrackGen.AddPieceAndInstantiate(Kind, FlyTime);
-				BusyUntil = Time.time + FlyTime + 0.1f;
-			}
+			TrackPiece TP = TrackGen.CreateFloatingTrack(Kind);
+			TP.FlyToCenterAndDestroy(TrackGen.GetTargetNextPosition(), FlyTime);
+			TrackGen.AddPieceAndInstantiate(Kind, FlyTime);
+			BusyUntil = Time.time + FlyTime + 0.1f;
 			return;
 		}
 
 		if (GC.CheckForTap("Undo", X, Y))
 		{
-			GC.SetText("Info", "");
 			TrackGen.DeleteLastPiece();
 			return;
 		}
