@@ -37,15 +37,15 @@ public static partial class Host
 		switch (w[0])
 		{
 			case "tap":
-				Finger(0, TouchPhase.Began, w[1], w[2]);
-				Finger(0, TouchPhase.Ended, w[1], w[2]);
+				Finger(0, TouchPhase.Began, At(w[1], w[2]));
+				Finger(0, TouchPhase.Ended, At(w[1], w[2]));
 				break;
-			case "down": Finger(int.Parse(w[1]), TouchPhase.Began, w[2], w[3]); break;
-			case "move": Finger(int.Parse(w[1]), TouchPhase.Moved, w[2], w[3]); break;
+			case "down": Finger(int.Parse(w[1]), TouchPhase.Began, At(w[2], w[3])); break;
+			case "move": Finger(int.Parse(w[1]), TouchPhase.Moved, At(w[2], w[3])); break;
 			case "up":
 				Touch held;
 				if (fingers.TryGetValue(int.Parse(w[1]), out held))
-					Finger(held.fingerId, TouchPhase.Ended, held.position.x.ToString(CultureInfo.InvariantCulture), held.position.y.ToString(CultureInfo.InvariantCulture));
+					Finger(held.fingerId, TouchPhase.Ended, held.position);
 				break;
 			case "key":
 				Input.keysDown.Add(w[1]);
@@ -72,14 +72,18 @@ public static partial class Host
 	}
 
 	/// <summary>One frame with finger f in the given phase; a lifted finger is gone after it.</summary>
-	static void Finger(int f, TouchPhase phase, string x, string y)
+	static void Finger(int f, TouchPhase phase, Vector2 p)
 	{
-		Vector2 p = new Vector2(float.Parse(x, CultureInfo.InvariantCulture), float.Parse(y, CultureInfo.InvariantCulture));
 		Touch old;
 		Vector2 delta = fingers.TryGetValue(f, out old) ? p - old.position : Vector2.zero;
 		fingers[f] = new Touch { fingerId = f, position = p, deltaPosition = delta, phase = phase, tapCount = 1 };
 		Frame();
 		if (phase == TouchPhase.Ended) fingers.Remove(f);
+	}
+
+	static Vector2 At(string x, string y)
+	{
+		return new Vector2(float.Parse(x, CultureInfo.InvariantCulture), float.Parse(y, CultureInfo.InvariantCulture));
 	}
 
 	/// <summary>One frame of 1/30 s; held fingers stay down, stationary.</summary>

@@ -156,8 +156,9 @@ public static partial class Host
 		p.RightSpline = new Transform[n];
 		for (int i = 0; i < n; i++)
 		{
-			p.LeftSpline[i] = Obj("L" + i, go, null, at((float)i / n, -lane).x, 0, at((float)i / n, -lane).z).transform;
-			p.RightSpline[i] = Obj("R" + i, go, null, at((float)i / n, lane).x, 0, at((float)i / n, lane).z).transform;
+			Vector3 l = at((float)i / n, -lane), r = at((float)i / n, lane);
+			p.LeftSpline[i] = Obj("L" + i, go, null, l.x, 0, l.z).transform;
+			p.RightSpline[i] = Obj("R" + i, go, null, r.x, 0, r.z).transform;
 		}
 		Vector3 exit = at(1, 0);
 		p.LinkOut = Obj("LinkOut", go, null, exit.x, 0, exit.z).transform;

@@ -1,5 +1,4 @@
 // Stand-in for the iTween animation plugin: MoveTo and ColorTo move or recolour an object over a given time.
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,8 +7,6 @@ using UnityEngine;
 /// </summary>
 public class iTween : MonoBehaviour
 {
-	static readonly List<iTween> running = new List<iTween>();
-
 	bool isMove;
 	Vector3 fromPosition, toPosition;
 	Color fromColor, toColor;
@@ -43,17 +40,15 @@ public class iTween : MonoBehaviour
 			Debug.Log("iTween: no target object");
 			return null;
 		}
-		running.RemoveAll(t => !t);
-		foreach (iTween old in running.FindAll(t => t.gameObject == target && t.isMove == isMove))
+		foreach (iTween old in target.GetComponents(typeof(iTween)))
 		{
-			running.Remove(old);
+			if (old.isMove != isMove || !old.enabled) continue;
 			old.enabled = false;
 			Destroy(old);
 		}
 		iTween tween = target.AddComponent<iTween>();
 		tween.isMove = isMove;
 		tween.duration = time;
-		running.Add(tween);
 		return tween;
 	}
 
@@ -75,7 +70,7 @@ public class iTween : MonoBehaviour
 		}
 		if (f >= 1)
 		{
-			running.Remove(this);
+			enabled = false;
 			Destroy(this);
 		}
 	}

@@ -303,9 +303,9 @@ namespace UnityEngine
 		{
 			List<string> lines = new List<string>();
 			CultureInfo ic = CultureInfo.InvariantCulture;
-			foreach (GameObject go in Engine.Live())
+			foreach (GameObject go in Engine.all)
 			{
-				if (!go.activeSelf) continue;
+				if (!go.activeSelfAndLive) continue;
 				Vector3 vp = go.transform.position;
 				foreach (Component c in go.components)
 				{

@@ -8,7 +8,8 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		static List<GameObject> all = new List<GameObject>();
+		/// <summary>Every object made in the scene; a caller checks activeSelfAndLive (destroyed ones leave at the end of the frame).</summary>
+		internal static readonly List<GameObject> all = new List<GameObject>();
 		static List<Coroutine> coroutines = new List<Coroutine>();
 		static List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 		static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -28,7 +29,6 @@ namespace UnityEngine
 		public static GameObject Asset(string name) { return new GameObject(name, true); }
 
 		internal static void Register(GameObject go) { all.Add(go); }
-		internal static List<GameObject> Live() { return all.FindAll(go => go.live); }
 
 		internal static void RequestLevel(string name)
 		{

@@ -48,7 +48,7 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = new List<Object>();
-			foreach (GameObject go in Engine.Live())
+			foreach (GameObject go in Engine.all)
 			{
 				if (!go.activeSelfAndLive) continue;
 				if (type.IsInstanceOfType(go)) found.Add(go);
@@ -208,12 +208,12 @@ namespace UnityEngine
 
 		public static GameObject Find(string name)
 		{
-			foreach (GameObject go in Engine.Live()) if (go.activeSelfAndLive && go.name == name) return go;
+			foreach (GameObject go in Engine.all) if (go.activeSelfAndLive && go.name == name) return go;
 			return null;
 		}
 		public static GameObject FindWithTag(string tag)
 		{
-			foreach (GameObject go in Engine.Live()) if (go.activeSelfAndLive && go.tag == tag) return go;
+			foreach (GameObject go in Engine.all) if (go.activeSelfAndLive && go.tag == tag) return go;
 			return null;
 		}
 		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
