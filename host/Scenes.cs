@@ -136,7 +136,8 @@ public static partial class Host
 		return pieces;
 	}
 
-	// A piece starts at its origin heading +z; a left turn turns toward -x. Lanes 0.78 either side, a point about every unit.
+	// A piece starts at its origin heading +z; a left turn turns toward -x. Lanes 0.78 either side, a point about every unit;
+	// the Cross piece's lanes cross over, left at the entry to right at the exit.
 	static TrackPiece Piece(string name, float length, float angle, float radius)
 	{
 		const float lane = 0.78f, halfWidth = 1.55f;
@@ -156,7 +157,8 @@ public static partial class Host
 		p.RightSpline = new Transform[n];
 		for (int i = 0; i < n; i++)
 		{
-			Vector3 l = at((float)i / n, -lane), r = at((float)i / n, lane);
+			float cross = name == "Cross" ? 2 * lane * i / n : 0;
+			Vector3 l = at((float)i / n, cross - lane), r = at((float)i / n, lane - cross);
 			p.LeftSpline[i] = Obj("L" + i, go, null, l.x, 0, l.z).transform;
 			p.RightSpline[i] = Obj("R" + i, go, null, r.x, 0, r.z).transform;
 		}
@@ -185,7 +187,7 @@ public static partial class Host
 	/// <summary>A car: model, wheels, brake lights, smoke, sounds and the camera points of the in-car views.</summary>
 	static Car CarPrefab(int index)
 	{
-		string[] names = { "Race Car", "Rally Car", "GT Car", "Classic Car" };
+		string[] names = { "Rally Car", "Race Car", "GT Car", "Classic Car" };
 		GameObject go = Engine.Asset("Car" + index);
 		Car car = go.AddComponent<Car>();
 		car.Name = names[index];

@@ -99,20 +99,16 @@ public class GuiStartControl : MonoBehaviour
 	}	
 	
 	
-	/// <summary>
-	/// The names are the opposite of what they do: GreenOn shows the Red sprite and RedOn shows the
-	/// Green sprite.
-	/// </summary>
 	void GreenOn()
 	{
-		Red.Hide(false);
-		Green.Hide(true);	
+		Red.Hide(true);
+		Green.Hide(false);	
 	}
 	 
 	void RedOn()
 	{
-		Red.Hide(true);
-		Green.Hide(false);
+		Red.Hide(false);
+		Green.Hide(true);
 	}
 	
 	/// <summary>

@@ -36,10 +36,10 @@ public class FrontEndTests
 		Interface game = Play.Find<Interface>("Interface");
 		Play.Tap("\"Race\"");
 		Play.Do("wait 2");
-		Assert.True(Play.Shows("\"Rally Car\""));
+		Assert.True(Play.Shows("\"Race Car\""));
 		Drag(240, 160, 304, 160);
 		Assert.Equal(0, game.SelectedCarIndex);
-		Assert.True(Play.Shows("\"Race Car\""));
+		Assert.True(Play.Shows("\"Rally Car\""));
 		float[] third = At(Play.Screen().Where(l => l.StartsWith("sprite whiteblob")).ElementAt(2));
 		Play.Do($"tap {third[0] + 8} {third[1] + 8}");
 		Assert.Equal(2, game.SelectedCarColour);

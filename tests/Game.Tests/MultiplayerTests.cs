@@ -89,7 +89,7 @@ public class MultiplayerTests : IDisposable
 		Assert.False(comms.Multiplayer || Play.Shows("\"Loading\"") || Play.Find<GameController>("GameController"));
 		Say("msg\tComms\tReceiveOK\tPeer Alias");
 
-		// Connected: the lower id serves; FEControl sends this player's car and track, and the race loads.
+		// Connected: the higher id serves; FEControl sends this player's car and track, and the race loads.
 		Assert.Equal("msg\tComms\tReceiveMessageFromOpponent\topponentcar=" + gi.SelectedCarColour + gi.SelectedCarIndex, Hear("msg\tComms\tReceiveMessageFromOpponent"));
 		Assert.Equal("msg\tComms\tReceiveTrack\t" + gi.Laps + gi.GetTrackBuildString(gi.SelectedTrackIndex), Hear("msg\tComms\tReceiveTrack"));
 		Assert.True(comms.Multiplayer && comms.IAmServer && !comms.IAmPlayer);
