@@ -82,12 +82,22 @@ void Start ()
   Messenger<TouchInformation>.AddListener("TouchTap", 
         new Callback<TouchInformation>(TouchTap));
   // TouchHeld and TouchRelease are also listened for so the flags follow a finger that slides or
-  // lifts. This class has no OnDisable, so these listeners are never removed.
+  // lifts. OnDestroy removes these listeners.
   Messenger<TouchInformation>.AddListener("TouchHeld", 
         new Callback<TouchInformation>(TouchHeld));
   Messenger<TouchInformation>.AddListener("TouchRelease", 
         new Callback<TouchInformation>(TouchRelease));
 
+}
+
+void OnDestroy ()
+{
+  Messenger<TouchInformation>.RemoveListener("TouchTap", 
+        new Callback<TouchInformation>(TouchTap));
+  Messenger<TouchInformation>.RemoveListener("TouchHeld", 
+        new Callback<TouchInformation>(TouchHeld));
+  Messenger<TouchInformation>.RemoveListener("TouchRelease", 
+        new Callback<TouchInformation>(TouchRelease));
 }
 
 // Update is called once per frame

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 using System.Collections.Generic;		// For GameCenter stuff
+using System.Globalization;
 
 
 // Handles communications with server and server message passing and so on.
@@ -309,7 +310,7 @@ public class Comms : MonoBehaviour
 	
 	public void SendGameUpdate( float MyPin)
 	{
-		string sendtext = MyPin + "," + Time.time;
+		string sendtext = MyPin.ToString(CultureInfo.InvariantCulture) + "," + Time.time.ToString(CultureInfo.InvariantCulture);
 
 		string[] optionalParams = new string[1];
 		optionalParams[0]=OpponentPlayerID;	
@@ -351,15 +352,15 @@ public class Comms : MonoBehaviour
 	public void SendDataTransform(string _gameobject, Vector3 _position, Quaternion _rotation)
 	{
 		string sendtext = _gameobject+","+
-							_position.x +"," +
-							_position.y +"," +
-							_position.z +"," +
+							_position.x.ToString(CultureInfo.InvariantCulture) +"," +
+							_position.y.ToString(CultureInfo.InvariantCulture) +"," +
+							_position.z.ToString(CultureInfo.InvariantCulture) +"," +
 							
-							_rotation.x +"," +
-							_rotation.y +"," +
-							_rotation.z +"," +
-							_rotation.w +"," +
-							Time.time;
+							_rotation.x.ToString(CultureInfo.InvariantCulture) +"," +
+							_rotation.y.ToString(CultureInfo.InvariantCulture) +"," +
+							_rotation.z.ToString(CultureInfo.InvariantCulture) +"," +
+							_rotation.w.ToString(CultureInfo.InvariantCulture) +"," +
+							Time.time.ToString(CultureInfo.InvariantCulture);
 
 		string[] optionalParams = new string[1];
 		optionalParams[0]=OpponentPlayerID;	

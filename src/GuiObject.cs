@@ -152,6 +152,7 @@ public class GuiObject : MonoBehaviour
 		ImageTargetColour=ImageColour=Color.white;
 		ImageColourTime=1.0f;
 		ImageAnchor=TextAnchor.MiddleCenter;
+		ImageOffset=Vector3.zero;
 		UseRealTime=false;
 		
 		DoubleCol=false;

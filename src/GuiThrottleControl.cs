@@ -185,6 +185,7 @@ public class GuiThrottleControl : MonoBehaviour
 			if( FingerID==TI.TouchNumber )
 			{
 				Held = false;
+				FingerID = -1;
 			}
 		}
 		else

@@ -74,7 +74,7 @@ public class Test : MonoBehaviour {
 
 
 		LeftPin.position=TrackGen.LeftTrack.Interp(LeftCounter);
-		RightCounter+=RightCounterSpeed;
+		RightCounter+=RightCounterSpeed*Time.deltaTime;
 		if(RightCounter>1)RightCounter--;
 		RightPin.position=TrackGen.RightTrack.Interp(RightCounter);
 		

@@ -18,7 +18,7 @@ public class TrackSpinner : MonoBehaviour
 // Use this for initialization
   void Awake ()
   {
-    Visable = false;  
+    Visable = gameObject.active;  
     GameObject temp = GameObject.FindWithTag("GuiController");
     GC = (GuiController)temp.GetComponent(typeof(GuiController));
 

@@ -82,6 +82,13 @@ public class GuiTests
 		Assert.True(tap(367, 160));
 		Assert.False(tap(200, 160));
 		Assert.False(gc.CheckForTap("nothing", 240, 160));
+		// Made again, the element is centred once more, with no offset left from the last anchor.
+		gc.CreateNew("hit");
+		gc.SetImage("hit", "BarLeft");
+		gc.SetScale("hit", 0.5f, 0.5f);
+		gc.SetPosition("hit", Vector3.zero);
+		Assert.True(tap(240, 160) && tap(176, 148));
+		Assert.False(tap(367, 160));
 
 		// Cover works in pixels from the screen centre, on the image's unscaled size (256x48).
 		gc.SetImageAnchor("hit", TextAnchor.MiddleCenter);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -107,10 +108,20 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal((2, 1), (gi.OpponentCarColour, gi.OpponentCarIndex));
 
 		// Each copy's car sends its place; the peer's is shown as the remote car, ahead of this one.
+		// The place and time go as two fields whatever this device's decimal comma.
 		Play.Do("down 1 440 122");
 		Assert.True(Play.Until(() => race.MyCar.TimeRunning, 10));
 		Play.Do("wait 3");
-		Hear("msg\tComms\tReceiveGameUpdate\t");
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			Drain();
+			heard.Clear();
+			Assert.Equal(2, Hear("msg\tComms\tReceiveGameUpdate\t").Split('\t')[3].Split(',').Length);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 		Say("msg\tComms\tReceiveGameUpdate\t3.25," + Time.time);
 		Play.Do("wait 0.1");
 		Assert.Equal(2, race.OpponentCar.CurrentLap);
