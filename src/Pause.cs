@@ -26,31 +26,31 @@ public class Pause : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		GameObject gameObject = GameObject.FindWithTag("GuiController");
-		GC = (GuiController)(object)gameObject.GetComponent(typeof(GuiController));
-		gameObject = GameObject.FindWithTag("Interface");
-		GCinterface = (Interface)(object)gameObject.GetComponent(typeof(Interface));
-		gameObject = GameObject.FindWithTag("GameController");
-		GameControl = (GameController)(object)gameObject.GetComponent(typeof(GameController));
-		string text = "button";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "pause");
-		GC.SetPosition(text, new Vector3(0f, -2f, 0f));
+		GameObject GO = GameObject.FindWithTag("GuiController");
+		GC = (GuiController)GO.GetComponent(typeof(GuiController));
+		GO = GameObject.FindWithTag("Interface");
+		GCinterface = (Interface)GO.GetComponent(typeof(Interface));
+		GO = GameObject.FindWithTag("GameController");
+		GameControl = (GameController)GO.GetComponent(typeof(GameController));
+		string name = "button";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "pause");
+		GC.SetPosition(name, new Vector3(0f, -2f, 0f));
 		// In multiplayer the button stays off screen and only slides in after a network
 		// disconnect.
 		if (!GCinterface.CommsInterface.Multiplayer)
 		{
-			GC.SetTarget(text, new Vector3(-0.45f, 0f, 0f));
+			GC.SetTarget(name, new Vector3(PauseX, PauseY, 0f));
 		}
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, false);
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.5f, 0.5f);
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, false);
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.5f, 0.5f);
 		// The button has to animate in real time, or it would stop moving once timeScale is set to
 		// 0.
-		GC.UseRealTime(text, setreal: true);
+		GC.UseRealTime(name, setreal: true);
 		Messenger<TouchInformation>.AddListener("TouchTap", new Callback<TouchInformation>(TouchTap));
 		Messenger.AddListener("networkdisconnect", new Callback(networkdisconnect));
 	}
@@ -70,8 +70,7 @@ public class Pause : MonoBehaviour
 	/// </summary>
 	private void networkdisconnect()
 	{
-		string target = "button";
-		GC.SetTarget(target, new Vector3(-0.45f, 0f, 0f));
+		GC.SetTarget("button", new Vector3(PauseX, PauseY, 0f));
 	}
 
 	/// <summary>
@@ -106,7 +105,7 @@ public class Pause : MonoBehaviour
 		{
 			// The actual quit is delayed through a coroutine, so the loading bar can show first.
 			GCinterface.AudioControl.PlayBeep2();
-			((MonoBehaviour)this).StartCoroutine(QuitWait());
+			StartCoroutine(QuitWait());
 		}
 		if (GC.CheckForTap("rno", (int)TI.Position.x, (int)TI.Position.y))
 		{
@@ -116,7 +115,7 @@ public class Pause : MonoBehaviour
 		if (GC.CheckForTap("ryes", (int)TI.Position.x, (int)TI.Position.y))
 		{
 			GCinterface.AudioControl.PlayBeep2();
-			((MonoBehaviour)this).StartCoroutine(RestartWait());
+			StartCoroutine(RestartWait());
 		}
 	}
 
@@ -131,7 +130,7 @@ public class Pause : MonoBehaviour
 	{
 		Messenger.Broadcast("unpause");
 		GCinterface.AudioControl.PlayBeep3();
-		GC.SetTarget("button", new Vector3(-0.45f, 0f, 0f));
+		GC.SetTarget("button", new Vector3(PauseX, PauseY, 0f));
 		// Time restarts here, in the same step that broadcasts "unpause".
 		Time.timeScale = 1f;
 		GC.Exit("pause1");
@@ -152,82 +151,82 @@ public class Pause : MonoBehaviour
 		Time.timeScale = 0f;
 		// Vertical layout: the title sits at y = 0.25. Each row after it steps down: 0.25 - 0.19 =
 		// 0.06 (Resume), -0.06 (Restart), -0.18 (Quit).
-		float num = 0.25f;
-		float num2 = 0f;
+		float yoffset = 0.25f;
+		float xoffset = 0f;
 		GCinterface.AudioControl.PlayBeep2();
-		string text = "pause1";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
+		string name = "pause1";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
 		// Each bar starts below the screen at y = -2 and slides up to its target row.
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, MenuFont);
-		GC.SetText(text, "Paused");
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.5f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(0f, 0.005f));
-		GC.UseRealTime(text, setreal: true);
-		num -= 0.19f;
-		text = "resume";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, MenuFont);
-		GC.SetText(text, "Resume");
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.5f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(0f, 0.005f));
-		GC.UseRealTime(text, setreal: true);
-		num -= 0.12f;
-		text = "restart";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, MenuFont);
-		GC.SetText(text, "Restart");
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.5f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(0f, 0.005f));
-		GC.UseRealTime(text, setreal: true);
-		num -= 0.12f;
-		text = "quit";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, MenuFont);
-		GC.SetText(text, "Quit");
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.5f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(0f, 0.005f));
-		GC.UseRealTime(text, setreal: true);
-		num -= 0.12f;
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, MenuFont);
+		GC.SetText(name, "Paused");
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.5f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(0f, 0.005f));
+		GC.UseRealTime(name, setreal: true);
+		yoffset -= 0.19f;
+		name = "resume";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, MenuFont);
+		GC.SetText(name, "Resume");
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.5f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(0f, 0.005f));
+		GC.UseRealTime(name, setreal: true);
+		yoffset -= 0.12f;
+		name = "restart";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, MenuFont);
+		GC.SetText(name, "Restart");
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.5f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(0f, 0.005f));
+		GC.UseRealTime(name, setreal: true);
+		yoffset -= 0.12f;
+		name = "quit";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, MenuFont);
+		GC.SetText(name, "Quit");
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.5f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(0f, 0.005f));
+		GC.UseRealTime(name, setreal: true);
+		yoffset -= 0.12f;
 	}
 
 	/// <summary>
@@ -253,67 +252,67 @@ public class Pause : MonoBehaviour
 		GC.Exit("resume");
 		GC.Exit("restart");
 		GC.Exit("quit");
-		float num = 0f;
-		float num2 = 0f;
-		string text = "quit";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, MenuFont);
-		GC.SetText(text, "Quit Game?");
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.7f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(0f, 0.005f));
-		GC.UseRealTime(text, setreal: true);
+		float yoffset = 0f;
+		float xoffset = 0f;
+		string name = "quit";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, MenuFont);
+		GC.SetText(name, "Quit Game?");
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.7f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(0f, 0.005f));
+		GC.UseRealTime(name, setreal: true);
 		// Both buttons sit 0.19 below the title, at x = -0.15 and x = +0.15.
-		num -= 0.19f;
-		num2 -= 0.15f;
-		text = "yes";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, MenuFont);
-		GC.SetText(text, "Yes");
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.4f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(0f, 0.005f));
-		GC.UseRealTime(text, setreal: true);
+		yoffset -= 0.19f;
+		xoffset -= 0.15f;
+		name = "yes";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, MenuFont);
+		GC.SetText(name, "Yes");
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.4f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(0f, 0.005f));
+		GC.UseRealTime(name, setreal: true);
 		// Yes and No are set with DoubleCollision, unlike the pause menu bars.
-		GC.DoubleCollision(text, setCollide: true);
-		num2 = 0.15f;
-		text = "no";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, MenuFont);
-		GC.SetText(text, "No");
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.4f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(0f, 0.005f));
-		GC.UseRealTime(text, setreal: true);
-		GC.DoubleCollision(text, setCollide: true);
-		num -= 0.12f;
+		GC.DoubleCollision(name, setCollide: true);
+		xoffset = 0.15f;
+		name = "no";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, MenuFont);
+		GC.SetText(name, "No");
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.4f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(0f, 0.005f));
+		GC.UseRealTime(name, setreal: true);
+		GC.DoubleCollision(name, setCollide: true);
+		yoffset -= 0.12f;
 	}
 
 	/// <summary>
@@ -338,65 +337,65 @@ public class Pause : MonoBehaviour
 		GC.Exit("resume");
 		GC.Exit("restart");
 		GC.Exit("quit");
-		float num = 0f;
-		float num2 = 0f;
-		string text = "restart";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, MenuFont);
-		GC.SetText(text, "Restart?");
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.7f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(0f, 0.005f));
-		GC.UseRealTime(text, setreal: true);
-		num -= 0.19f;
-		num2 -= 0.15f;
-		text = "ryes";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, MenuFont);
-		GC.SetText(text, "Yes");
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.4f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(0f, 0.005f));
-		GC.UseRealTime(text, setreal: true);
-		GC.DoubleCollision(text, setCollide: true);
-		num2 = 0.15f;
-		text = "rno";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, MenuFont);
-		GC.SetText(text, "No");
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.4f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(0f, 0.005f));
-		GC.UseRealTime(text, setreal: true);
-		GC.DoubleCollision(text, setCollide: true);
-		num -= 0.12f;
+		float yoffset = 0f;
+		float xoffset = 0f;
+		string name = "restart";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, MenuFont);
+		GC.SetText(name, "Restart?");
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.7f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(0f, 0.005f));
+		GC.UseRealTime(name, setreal: true);
+		yoffset -= 0.19f;
+		xoffset -= 0.15f;
+		name = "ryes";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, MenuFont);
+		GC.SetText(name, "Yes");
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.4f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(0f, 0.005f));
+		GC.UseRealTime(name, setreal: true);
+		GC.DoubleCollision(name, setCollide: true);
+		xoffset = 0.15f;
+		name = "rno";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, MenuFont);
+		GC.SetText(name, "No");
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.4f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(0f, 0.005f));
+		GC.UseRealTime(name, setreal: true);
+		GC.DoubleCollision(name, setCollide: true);
+		yoffset -= 0.12f;
 	}
 
 	/// <summary>
@@ -408,25 +407,25 @@ public class Pause : MonoBehaviour
 		RestartOff();
 		QuitOff();
 		GCinterface.AudioControl.PlayBeep3();
-		float num = 0f;
-		float num2 = 0f;
-		string text = "load";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, MenuFont);
-		GC.SetText(text, "Loading.");
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.5f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(0f, 0.005f));
-		GC.UseRealTime(text, setreal: true);
+		float yoffset = 0f;
+		float xoffset = 0f;
+		string name = "load";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, MenuFont);
+		GC.SetText(name, "Loading.");
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.5f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(0f, 0.005f));
+		GC.UseRealTime(name, setreal: true);
 		// Listeners are told "unpause" even though timeScale is still 0 at this point.
 		Messenger.Broadcast("unpause");
 	}

@@ -53,135 +53,134 @@ public class SelectCar : MonoBehaviour
 
 	private void Start()
 	{
-		GameObject gameObject = GameObject.FindWithTag("GuiController");
-		GC = (GuiController)(object)gameObject.GetComponent(typeof(GuiController));
-		gameObject = GameObject.FindWithTag("Interface");
-		GCinterface = (Interface)(object)gameObject.GetComponent(typeof(Interface));
+		GameObject GO = GameObject.FindWithTag("GuiController");
+		GC = (GuiController)GO.GetComponent(typeof(GuiController));
+		GO = GameObject.FindWithTag("Interface");
+		GCinterface = (Interface)GO.GetComponent(typeof(Interface));
 		Font font = MenuFont;
 		// Screens of the two larger resolutions use the double-size font.
 		if (GCinterface.ScreenResolution == Interface._ScreenResolution.iPad || GCinterface.ScreenResolution == Interface._ScreenResolution.iPhone4)
 		{
 			font = MenuFontX2;
 		}
-		string text = "CarName";
-		float num = 0.12f;
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
-		GC.SetPosition(text, new Vector3(0f, -2f, 0f));
-		GC.SetTarget(text, new Vector3(0f, -0.4f, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, Color.white);
-		GC.SetFont(text, font);
-		GC.SetText(text, "Default Track 1");
-		GC.SetImageColour(text, new Color(0.1f, 0.1f, 0.1f, 0.6f));
-		GC.SetScale(text, 0.75f, 0.75f);
-		text = "c1";
-		num = -0.29f;
-		float num2 = -0.15f;
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "whiteblob");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, false);
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.5f, 0.5f);
-		text = "c2";
-		num2 = -0.05f;
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "whiteblob");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, false);
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.5f, 0.5f);
-		text = "c3";
-		num2 = 0.05f;
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "whiteblob");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, false);
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.5f, 0.5f);
-		text = "c4";
-		num2 = 0.15f;
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "whiteblob");
-		GC.SetPosition(text, new Vector3(num2, -2f, 0f));
-		GC.SetTarget(text, new Vector3(num2, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, false);
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.5f, 0.5f);
-		text = "opback";
-		num = -0.4f;
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarLeft");
-		GC.SetPosition(text, new Vector3(-2f, num, 0f));
+		string name = "CarName";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
+		GC.SetPosition(name, new Vector3(0f, -2f, 0f));
+		GC.SetTarget(name, new Vector3(0f, -0.4f, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, Color.white);
+		GC.SetFont(name, font);
+		GC.SetText(name, "Default Track 1");
+		GC.SetImageColour(name, new Color(0.1f, 0.1f, 0.1f, 0.6f));
+		GC.SetScale(name, 0.75f, 0.75f);
+		name = "c1";
+		float yoffset = -0.29f;
+		float xoffset = -0.15f;
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "whiteblob");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, false);
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.5f, 0.5f);
+		name = "c2";
+		xoffset = -0.05f;
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "whiteblob");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, false);
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.5f, 0.5f);
+		name = "c3";
+		xoffset = 0.05f;
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "whiteblob");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, false);
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.5f, 0.5f);
+		name = "c4";
+		xoffset = 0.15f;
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "whiteblob");
+		GC.SetPosition(name, new Vector3(xoffset, -2f, 0f));
+		GC.SetTarget(name, new Vector3(xoffset, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, false);
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.5f, 0.5f);
+		name = "opback";
+		yoffset = -0.4f;
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarLeft");
+		GC.SetPosition(name, new Vector3(-2f, yoffset, 0f));
 		// In multiplayer the Back bar is placed off screen at x = -2 and is never given a target,
 		// so it stays hidden.
 		if (!MultiplayerMode)
 		{
-			GC.SetTarget(text, new Vector3(-0.45f, num, 0f));
+			GC.SetTarget(name, new Vector3(-0.45f, yoffset, 0f));
 		}
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, font);
-		GC.SetText(text, "Back");
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.5f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(0.06f, 0f));
-		GC.DoubleCollision(text, setCollide: true);
-		text = "race";
-		GC.CreateNew(text);
-		GC.Activate(text, true);
-		GC.ImageActive(text, true);
-		GC.SetImage(text, "BarRight");
-		GC.SetPosition(text, new Vector3(2f, num, 0f));
-		GC.SetTarget(text, new Vector3(0.45f, num, 0f));
-		GC.SetImageAnchor(text, TextAnchor.MiddleCenter);
-		GC.TextActive(text, true);
-		GC.TextAlign(text, TextAlignment.Center, TextAnchor.MiddleCenter);
-		GC.SetTextColour(text, new Color(0.95f, 0.81f, 0.18f, 1f));
-		GC.SetFont(text, font);
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, font);
+		GC.SetText(name, "Back");
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.5f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(0.06f, 0f));
+		GC.DoubleCollision(name, setCollide: true);
+		name = "race";
+		GC.CreateNew(name);
+		GC.Activate(name, true);
+		GC.ImageActive(name, true);
+		GC.SetImage(name, "BarRight");
+		GC.SetPosition(name, new Vector3(2f, yoffset, 0f));
+		GC.SetTarget(name, new Vector3(0.45f, yoffset, 0f));
+		GC.SetImageAnchor(name, TextAnchor.MiddleCenter);
+		GC.TextActive(name, true);
+		GC.TextAlign(name, TextAlignment.Center, TextAnchor.MiddleCenter);
+		GC.SetTextColour(name, new Color(0.95f, 0.81f, 0.18f, 1f));
+		GC.SetFont(name, font);
 		if (!MultiplayerMode)
 		{
-			GC.SetText(text, "Track");
+			GC.SetText(name, "Track");
 		}
 		else
 		{
-			GC.SetText(text, "Race");
+			GC.SetText(name, "Race");
 		}
-		GC.SetImageColour(text, new Color(0.7f, 0.7f, 0.7f, 0.9f));
-		GC.SetScale(text, 0.5f, 0.5f);
-		GC.SetTextOffset(text, new Vector2(-0.06f, 0f));
-		GC.DoubleCollision(text, setCollide: true);
+		GC.SetImageColour(name, new Color(0.7f, 0.7f, 0.7f, 0.9f));
+		GC.SetScale(name, 0.5f, 0.5f);
+		GC.SetTextOffset(name, new Vector2(-0.06f, 0f));
+		GC.DoubleCollision(name, setCollide: true);
 		int selectedCarIndex = GCinterface.SelectedCarIndex;
 		selectedCarIndex = Mathf.Clamp(selectedCarIndex, 0, 3);
 		// Car i sits at x = -i * XModulo. For example, index 2 with XModulo 2 gives x = -4.
 		// CurrentX is set as well, so the screen opens on that car without sliding.
-		CurrentX = (WantX = (float)(-GCinterface.SelectedCarIndex) * XModulo);
+		CurrentX = (WantX = -GCinterface.SelectedCarIndex * XModulo);
 		StoreIndex = selectedCarIndex;
-		Debug.Log((object)StoreIndex);
+		Debug.Log(StoreIndex);
 		CarColor = GCinterface.SelectedCarColour;
 		HasTouch = false;
 		Messenger<TouchInformation>.AddListener("TouchTap", new Callback<TouchInformation>(TouchTap));
@@ -197,7 +196,7 @@ public class SelectCar : MonoBehaviour
 		GC.Exit("race");
 		GC.Exit("opback");
 		GC.Exit("CarName");
-		Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 		GC.Exit("c1");
 		GC.Exit("c2");
 		GC.Exit("c3");
@@ -225,16 +224,16 @@ public class SelectCar : MonoBehaviour
 			GCinterface.SelectedCarColour = CarColor;
 			if (!MultiplayerMode)
 			{
-				((Component)this).gameObject.SendMessageUpwards("ChangeScreen", FEControl.Screens.SelectTrack);
+				gameObject.SendMessageUpwards("ChangeScreen", FEControl.Screens.SelectTrack);
 			}
 			else
 			{
-				((Component)this).gameObject.SendMessageUpwards("ChangeScreen", FEControl.Screens.Multiplayer);
+				gameObject.SendMessageUpwards("ChangeScreen", FEControl.Screens.Multiplayer);
 			}
 		}
 		if (GC.CheckForTap("opback", (int)TI.Position.x, (int)TI.Position.y))
 		{
-			((Component)this).gameObject.SendMessageUpwards("ChangeScreen", FEControl.Screens.MainMenu);
+			gameObject.SendMessageUpwards("ChangeScreen", FEControl.Screens.MainMenu);
 		}
 		if (GC.CheckForTap("c1", (int)TI.Position.x, (int)TI.Position.y))
 		{
@@ -268,8 +267,8 @@ public class SelectCar : MonoBehaviour
 	{
 		if (HasTouch)
 		{
-			Vector2 vector = TI.Position - FirstTouch;
-			WantX += vector.x * (1f / (float)Screen.width * 15f);
+			Vector2 drag = TI.Position - FirstTouch;
+			WantX += drag.x * (1f / Screen.width * 15f);
 			WantX = Mathf.Clamp(WantX, Min, Max);
 			// Each step is measured from the last held position, not from the first touch.
 			FirstTouch = TI.Position;
@@ -283,7 +282,7 @@ public class SelectCar : MonoBehaviour
 	{
 		if (HasTouch)
 		{
-			WantX = (float)(-StoreIndex) * XModulo;
+			WantX = -StoreIndex * XModulo;
 		}
 	}
 
@@ -295,11 +294,10 @@ public class SelectCar : MonoBehaviour
 	{
 		Rotation += Time.deltaTime * 25f;
 		CurrentXRotation = Mathf.Lerp(CurrentXRotation, WantXRotation, Time.deltaTime * 5f);
-		Car[] cars = Cars;
-		foreach (Car obj in cars)
+		foreach (Car car in Cars)
 		{
-			((Component)obj).transform.localRotation = Quaternion.Euler(20f, 0f, 0f);
-			((Component)obj).transform.Rotate(0f, Rotation, 0f);
+			car.transform.localRotation = Quaternion.Euler(20f, 0f, 0f);
+			car.transform.Rotate(0f, Rotation, 0f);
 		}
 		// The slider eases toward its target, covering about 5 × deltaTime of the remaining gap
 		// each frame.
@@ -307,14 +305,14 @@ public class SelectCar : MonoBehaviour
 		Slider.transform.position = new Vector3(CurrentX, 35.2f, -73f);
 		// Index = (int)(|CurrentX - XModulo/2| / XModulo). With XModulo 2, CurrentX = -4 gives
 		// |-5| / 2 = 2.5, so car 2. Index 0 holds from x = 0 down to -1.
-		float num = Mathf.Abs(CurrentX - XModulo / 2f);
-		int num2 = (int)(num / XModulo);
-		if (num2 != StoreIndex)
+		float distance = Mathf.Abs(CurrentX - XModulo / 2f);
+		int index = (int)(distance / XModulo);
+		if (index != StoreIndex)
 		{
 			// Each car has its own swatches, so changing car resets the colour to the first
 			// swatch.
 			CarColor = 0;
-			StoreIndex = num2;
+			StoreIndex = index;
 		}
 		GCinterface.SelectedCarColour = CarColor;
 		Cars[StoreIndex].InitCarSkin(CarColor);
