@@ -149,8 +149,7 @@ public class Car : MonoBehaviour
 
 	public Color GetSwatchColor(int _skinNum)
 	{
-		Color SwatchColor = Swatch[_skinNum];
-		return SwatchColor;
+		return Swatch[_skinNum];
 	}
 	
 	public void InitCarSkin(int _skinNum)

@@ -165,7 +165,7 @@ public class GameController:MonoBehaviour
 		GC.TextAlign("laptime",TextAlignment.Left,TextAnchor.UpperLeft);	
 		GC.SetTextColour("laptime",LapTimeColor);
 		
-		if(GCinterface.ScreenResolution==0)
+		if(GCinterface.ScreenResolution==Interface._ScreenResolution.iPhone)
 		{
 			GC.SetFont("laptime",LapFont);
 		}
@@ -195,7 +195,7 @@ public class GameController:MonoBehaviour
 		GC.TextAlign("laptimeb",TextAlignment.Left,TextAnchor.UpperLeft);	
 		GC.SetTextColour("laptimeb",Color.black);
 		
-		if(GCinterface.ScreenResolution==0)
+		if(GCinterface.ScreenResolution==Interface._ScreenResolution.iPhone)
 		{
 			GC.SetFont("laptimeb",LapFont);
 		}
@@ -364,7 +364,7 @@ public class GameController:MonoBehaviour
 	{
 		switch(GCinterface.ScreenResolution)
 		{
-			case 0	
+			case Interface._ScreenResolution.iPhone	
 				:
 				GC.SetTarget("laptimeb",new Vector3(-0.465f,0.455f,0));
 				GC.SetTarget("laptime",new Vector3(-0.47f,0.46f,1));
@@ -564,8 +564,7 @@ public class GameController:MonoBehaviour
 			// For example, 83.45 s gives mins 1 and secs 2345, shown as "01:23:45".
 			float secs=MyCar.TotalLapTime%60*100;
 			Text2=Text2+String.Format("\n\nTotal {0:00}:{1:00:00}",mins,secs);
-			string newLCDText=String.Format("{0:00}:{1:00:00}",mins,secs);
-			LCD.text=newLCDText;
+			LCD.text=String.Format("{0:00}:{1:00:00}",mins,secs);
 			
 			mins=(int)(MyCar.LapTime/60);
 			secs=MyCar.LapTime%60*100;
@@ -772,18 +771,16 @@ public class GameController:MonoBehaviour
 					
 					Quaternion blightrot=Quaternion.Euler(0,0,BrakeLightDirection);
 					
-					float blightscale=BrakePos.z;
-					
 					// Size shrinks with depth: z of 2 gives 0.8, and from z of 9.5 onward it stays
 					// at the minimum of 0.05. Low-resolution screens halve it.
-					float RealScale=1-blightscale/10;
+					float RealScale=1-BrakePos.z/10;
 					
 					if(RealScale<0.05f)
 					{
 						RealScale=0.05f;
 					}
 					
-					if(GCinterface.ScreenResolution==0)
+					if(GCinterface.ScreenResolution==Interface._ScreenResolution.iPhone)
 					{
 						RealScale*=0.5f;
 					}
@@ -821,16 +818,14 @@ public class GameController:MonoBehaviour
 					
 					Quaternion blightrot=Quaternion.Euler(0,0,BrakeLightDirection);
 					
-					float blightscale=BrakePos.z;
-					
-					float RealScale=1-blightscale/10;
+					float RealScale=1-BrakePos.z/10;
 					
 					if(RealScale<0.05f)
 					{
 						RealScale=0.05f;
 					}
 					
-					if(GCinterface.ScreenResolution==0)
+					if(GCinterface.ScreenResolution==Interface._ScreenResolution.iPhone)
 					{
 						RealScale*=0.5f;
 					}

@@ -16,10 +16,10 @@ public class GameOptions:MonoBehaviour
 	
 	void Start () 
 	{
-			GameObject GUICtr = GameObject.FindWithTag("GuiController") as GameObject;
+			GameObject GUICtr = GameObject.FindWithTag("GuiController");
 			GC = (GuiController)GUICtr.GetComponent(typeof(GuiController));
 
-			 GUICtr = GameObject.FindGameObjectWithTag("Interface") as GameObject;
+			 GUICtr = GameObject.FindGameObjectWithTag("Interface");
 			GCinterface = (Interface)GUICtr.GetComponent(typeof(Interface));
 		
 		Font CFont = MenuFont;

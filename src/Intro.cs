@@ -15,7 +15,7 @@ public class Intro : MonoBehaviour {
 	{
 		// The inset is offset by half the screen size so the texture is centred on its position
 		// and covers the whole screen. For example, 1024x768 gives (-512, -384, 1024, 768).
-		guiTexture.pixelInset = new Rect(-(Screen.width/2), -(Screen.height/2), (int)Screen.width, (int)Screen.height);
+		guiTexture.pixelInset = new Rect(-(Screen.width/2), -(Screen.height/2), Screen.width, Screen.height);
 		guiTexture.texture = iPadbillabong;
 	}
 	

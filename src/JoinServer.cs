@@ -18,13 +18,13 @@ public class JoinServer:MonoBehaviour
 	
 	void Start () 
 	{
-			GameObject GUICtr = GameObject.FindWithTag("GuiController") as GameObject;
+			GameObject GUICtr = GameObject.FindWithTag("GuiController");
 			GC = (GuiController)GUICtr.GetComponent(typeof(GuiController));
 
-			 GUICtr = GameObject.FindWithTag("FEControl") as GameObject;
+			 GUICtr = GameObject.FindWithTag("FEControl");
 			FE = (FEControl)GUICtr.GetComponent(typeof(FEControl));
 
-			 GUICtr = GameObject.FindGameObjectWithTag("Interface") as GameObject;
+			 GUICtr = GameObject.FindGameObjectWithTag("Interface");
 			GCinterface = (Interface)GUICtr.GetComponent(typeof(Interface));
 		
 		Font CFont = MenuFont;
@@ -85,19 +85,19 @@ public class JoinServer:MonoBehaviour
 		if(GCinterface.SelectedTrackIndex <=-1)
 		{
 				GameValues = (uint)(Mathf.Abs( GCinterface.SelectedTrackIndex) +(GCinterface.Laps +4096));
-				GameValuesMask = (uint)0xFFFFFFFF;
+				GameValuesMask = 0xFFFFFFFF;
 		}
 		// Index 0 and positive indices encode the same value and differ only in the mask. With
 		// Laps 2 that value is 0x0F000000 + 4098 = 0x0F001002.
 		if(GCinterface.SelectedTrackIndex == 0)
 		{
 				GameValues = (uint)(0x0F000000+(GCinterface.Laps +4096));
-				GameValuesMask = (uint)0x0000FFFF;
+				GameValuesMask = 0x0000FFFF;
 		}
 		if(GCinterface.SelectedTrackIndex >=1)
 		{
 				GameValues = (uint)(0x0F000000+(GCinterface.Laps +4096));
-				GameValuesMask = (uint)0xFFFF0000;
+				GameValuesMask = 0xFFFF0000;
 		}
 	
 		GCinterface.CommsInterface.GameRunning = false;					

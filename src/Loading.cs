@@ -13,10 +13,10 @@ public class Loading:MonoBehaviour
 	
 	void Start () 
 	{
-			GameObject GUICtr = GameObject.FindWithTag("GuiController") as GameObject;
+			GameObject GUICtr = GameObject.FindWithTag("GuiController");
 			GC = (GuiController)GUICtr.GetComponent(typeof(GuiController));
 
-			 GUICtr = GameObject.FindGameObjectWithTag("Interface") as GameObject;
+			 GUICtr = GameObject.FindGameObjectWithTag("Interface");
 			GCinterface = (Interface)GUICtr.GetComponent(typeof(Interface));
 			
 		string Trg;

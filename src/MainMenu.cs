@@ -36,13 +36,13 @@ public class MainMenu : MonoBehaviour {
 		// density of 2 it sits 100 pixels up.
 		MobclixAndroid.createBanner(MobclixAndroidAd.AD_BANNER,0,Screen.height-50*displayScale);
 		
-		GameObject GUICtr = GameObject.FindWithTag("GuiController") as GameObject;
+		GameObject GUICtr = GameObject.FindWithTag("GuiController");
 		GC = (GuiController)GUICtr.GetComponent(typeof(GuiController));
 
-		GUICtr = GameObject.FindWithTag("FEControl") as GameObject;
+		GUICtr = GameObject.FindWithTag("FEControl");
 		FE = (FEControl)GUICtr.GetComponent(typeof(FEControl));
 		 
-		GUICtr = GameObject.FindGameObjectWithTag("Interface") as GameObject;
+		GUICtr = GameObject.FindGameObjectWithTag("Interface");
 		GCinterface = (Interface)GUICtr.GetComponent(typeof(Interface));
 		
 		string trg;

@@ -78,7 +78,7 @@ public class Toys : MonoBehaviour {
     
 	void DropToy(GameObject go)
 	{
-		Renderer r=go.GetComponentInChildren<Renderer>() as Renderer;
+		Renderer r=go.GetComponentInChildren<Renderer>();
 		Bounds B=r.bounds;
 		
 		bool trying=false;

@@ -684,8 +684,7 @@ public class TrackGenerator : MonoBehaviour {
 	String TrackName = "";
 
 	public string GetNameFromString(string s){
-		ArrayList al = new ArrayList();
-		al = TextScanner.Scan("%s=%i",s);
+		ArrayList al = TextScanner.Scan("%s=%i",s);
 		string n = al[0].ToString().Split('@')[0];
 		n = n.Replace("_", " ");
 		return n;
@@ -875,7 +874,7 @@ public class TrackGenerator : MonoBehaviour {
 				}
 			}
 			
-			float LenNE = Vector3.Distance((Vector3)newPoints[0],(Vector3)newPoints[newPoints.Count-1]);
+			float LenNE = Vector3.Distance(newPoints[0],newPoints[newPoints.Count-1]);
 			
 			//Overlap pieces may have the first point less the second
 			if(newPoints[0].z < newPoints[newPoints.Count-1].z){
@@ -956,15 +955,15 @@ public class TrackGenerator : MonoBehaviour {
 		Vector3[] newSample = new Vector3[newPoints.Count+3];
 		int ii = 0;
 		
-		newSample[ii++] = (Vector3)newPoints[newPoints.Count-1];
+		newSample[ii++] = newPoints[newPoints.Count-1];
 
 		len = 0;
 
 		foreach(Vector3 v in newPoints){
 			newSample[ii++] = v;
 		}
-		newSample[ii++] = (Vector3)newPoints[0];
-		newSample[ii++] = (Vector3)newPoints[1];
+		newSample[ii++] = newPoints[0];
+		newSample[ii++] = newPoints[1];
 
 		return newSample;
 	}
