@@ -104,8 +104,8 @@ public class AudioController : MonoBehaviour
 	}
 	void Start()
 	{
-		GameObject gameControllerObject = GameObject.FindWithTag ("Interface");
-		GCinterface = (Interface)gameControllerObject.GetComponent(typeof(Interface));
+		GameObject InterfaceObject = GameObject.FindWithTag ("Interface");
+		GCinterface = (Interface)InterfaceObject.GetComponent(typeof(Interface));
 		
 		Messenger .AddListener ("pause",new Callback(pause));
 		Messenger .AddListener ("unpause",new Callback(unpause));

@@ -38,8 +38,8 @@ public class Comms : MonoBehaviour
 	
 	void Awake()
 	{
-		GameObject gameControllerObject = GameObject.FindWithTag ("Interface");
-		GCinterface = (Interface)gameControllerObject.GetComponent(typeof(Interface));
+		GameObject InterfaceObject = GameObject.FindWithTag ("Interface");
+		GCinterface = (Interface)InterfaceObject.GetComponent(typeof(Interface));
 		
 		CommBusy = false;
 		AttemptingToStartServer = false;

@@ -200,24 +200,24 @@ public class FEControl : MonoBehaviour {
 		// Two-character code: the first digit is the colour, the second the car index, e.g. "31"
 		// gives colour 3 and car 1. Strings shorter than two characters throw outside the try
 		// block.
-		string Chop1 = _car[0]+"";
-		string Chop2 = _car[1]+"";
+		string ColourDigit = _car[0]+"";
+		string CarDigit = _car[1]+"";
 				
-		int TempInt1 = 0;int TempInt2 = 0;
+		int CarIndex = 0;int CarColour = 0;
 		try
 		{
-			TempInt1 = System.Convert.ToInt32(Chop2);
-			TempInt2 = System.Convert.ToInt32(Chop1);
+			CarIndex = System.Convert.ToInt32(CarDigit);
+			CarColour = System.Convert.ToInt32(ColourDigit);
 		} catch
 		{
 			Console.Out("Received OpponentCar Error:");
 			// Non-digit characters fall back to colour 1 and car 1.
-			TempInt1 = 1; TempInt2 = 1;
+			CarIndex = 1; CarColour = 1;
 		}
 			
-		Console.Out("Received OpponentCar Messenger: " + _car + " , " + TempInt1 + " , " + TempInt2);
-		GCinterface.OpponentCarColour= TempInt2;
-		GCinterface.OpponentCarIndex=TempInt1;
+		Console.Out("Received OpponentCar Messenger: " + _car + " , " + CarIndex + " , " + CarColour);
+		GCinterface.OpponentCarColour= CarColour;
+		GCinterface.OpponentCarIndex=CarIndex;
 		GotCar=true;
 	}
 

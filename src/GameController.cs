@@ -406,16 +406,16 @@ public class GameController:MonoBehaviour
 	/// </summary>
 	IEnumerator WaitForFinished(float waitTime)
 	{	
-		int WaitTime=50;
+		int PollsLeft=50;
 		if(GCinterface.CommsInterface.Multiplayer)
 		{
-			WaitTime=250;
+			PollsLeft=250;
 		}
 				
-		while ((!Cars[0].Finished || !Cars[1].Finished) && WaitTime>0)
+		while ((!Cars[0].Finished || !Cars[1].Finished) && PollsLeft>0)
 		{
 			yield return new WaitForSeconds(0.1f);
-			WaitTime--;
+			PollsLeft--;
 		}
 		
 		if(MyCar.RacePosition==0)

@@ -46,14 +46,14 @@ public class GuiThrottleControl : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		GameObject gameControllerObject = GameObject.FindWithTag ("GameController");
-		GM = (GameController)gameControllerObject.GetComponent(typeof(GameController));
+		GameObject GO = GameObject.FindWithTag ("GameController");
+		GM = (GameController)GO.GetComponent(typeof(GameController));
 		
-		gameControllerObject = GameObject.FindWithTag ("GuiController");
-		GC = (GuiController)gameControllerObject.GetComponent(typeof(GuiController));
+		GO = GameObject.FindWithTag ("GuiController");
+		GC = (GuiController)GO.GetComponent(typeof(GuiController));
 		
-		gameControllerObject = GameObject.FindWithTag ("Interface");
-		GCinterface = (Interface)gameControllerObject.GetComponent(typeof(Interface));
+		GO = GameObject.FindWithTag ("Interface");
+		GCinterface = (Interface)GO.GetComponent(typeof(Interface));
 		
 		Vector3 ScreenScale = SpeedGO.transform.localScale;
 		ScreenScale.x*=GCinterface.XRatio;

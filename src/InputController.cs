@@ -283,21 +283,21 @@ public class InputController : MonoBehaviour {
     	return theShortestRoute;
 	}
 	
-	void TouchTap(int num,Vector3 pos)
+	void TouchTap(int fingerId,Vector3 pos)
 	{
-		TouchInformation message = new TouchInformation(num,(int)pos.x,(int)pos.y);
+		TouchInformation message = new TouchInformation(fingerId,(int)pos.x,(int)pos.y);
 		Messenger<TouchInformation>.Broadcast("TouchTap",message);
 	}
 	
-	void TouchRelease(int num,Vector3 pos)
+	void TouchRelease(int fingerId,Vector3 pos)
 	{
-		TouchInformation message = new TouchInformation(num,(int)pos.x,(int)pos.y);
+		TouchInformation message = new TouchInformation(fingerId,(int)pos.x,(int)pos.y);
 		Messenger<TouchInformation>.Broadcast("TouchRelease",message);	
 	}
 	
-	void TouchHeld(int num,Vector3 pos)
+	void TouchHeld(int fingerId,Vector3 pos)
 	{
-		TouchInformation message = new TouchInformation(num,(int)pos.x,(int)pos.y);
+		TouchInformation message = new TouchInformation(fingerId,(int)pos.x,(int)pos.y);
 		Messenger<TouchInformation>.Broadcast("TouchHeld",message);	
 	}
 	

@@ -520,21 +520,21 @@ void CheckForTracks()
 /// to 3 become downloaded tracks 7 to 9.
 /// </summary>
 IEnumerator CheckTracks() {
-		WWW url = new WWW("http://www.slotgame.example/racing/track.html");		
-		yield return url;
+		WWW request = new WWW("http://www.slotgame.example/racing/track.html");		
+		yield return request;
 
 		Debug.Log ("Check For Tracks Done!");
 				
-	if (url.isDone){
+	if (request.isDone){
 			Debug.Log ("Done");
 	}
 				
-	if (url.error!=null){
-		Debug.Log (url.error);
+	if (request.error!=null){
+		Debug.Log (request.error);
 		}
 		else
 		{
-		string data=url.text;
+		string data=request.text;
 			
 		string[] TempData = data.Split('\n');
 				

@@ -108,12 +108,12 @@ public class Intro : MonoBehaviour {
 	        // previously saved News stays as it was.
 	        if (www.isDone)
 	        {
-	            string stemp = www.text;
+	            string newsText = www.text;
 	            // The returned text uses <br> line breaks. They are stored as newlines for
 	            // display.
-	            stemp = stemp.Replace("<br>", "\n");
+	            newsText = newsText.Replace("<br>", "\n");
 	
-	            PlayerPrefs.SetString("News", stemp);
+	            PlayerPrefs.SetString("News", newsText);
 	        
 	        }
 	   }

@@ -227,7 +227,7 @@ public class MainMenu : MonoBehaviour {
 
 	/// <summary>
 	/// Loops forever: shows each leaderboard's record for 4 seconds, then moves it below the screen
-	/// and steps to the next. Nothing in the shown code starts this coroutine.
+	/// and steps to the next. Nothing starts this coroutine.
 	/// </summary>
 	IEnumerator LapRecords()
 	{

@@ -13,12 +13,12 @@ private Interface GCinterface;
 		GameObject go=GameObject.FindWithTag("Interface");
 		GCinterface=(Interface)go.GetComponent(typeof(Interface));
 		
-		foreach (GameObject fred in SlowRemoveObjects)
+		foreach (GameObject extra in SlowRemoveObjects)
 		{
 			if (GCinterface.SlowMachine)
 			{
 			// low spec machine, we dont want those extras !
-			fred.SetActiveRecursively(false);
+			extra.SetActiveRecursively(false);
 			}
 			
 		}

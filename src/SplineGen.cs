@@ -86,7 +86,7 @@ public class SplineGen : MonoBehaviour {
 		
 		// Nudges the step for 100 passes so the gap between the last and first points matches the
 		// step, which makes the loop close evenly.
-		for (int fred=0;fred<100;fred++)
+		for (int pass=0;pass<100;pass++)
 		{
 			float gap=CalcPoints(NewPoints,slinepoints,Step,NumPoints,false);
 			NewPoints.Clear();
@@ -122,9 +122,9 @@ public class SplineGen : MonoBehaviour {
 		
 		splinepoints[count++]=NewPoints[NewPoints.Count-1];
 		
-		foreach (Vector3 fred in NewPoints)
+		foreach (Vector3 point in NewPoints)
 		{
-			splinepoints[count++]=fred;
+			splinepoints[count++]=point;
 		}
 		
 		splinepoints[count++]=NewPoints[0];
@@ -250,10 +250,10 @@ public class SplineGen : MonoBehaviour {
 			
 			len=0;
 			
-			foreach (Transform fred in transpoints)
+			foreach (Transform t in transpoints)
 			{
 				
-				SamplePoints[counter++]=fred.position;
+				SamplePoints[counter++]=t.position;
 				len+= Vector3.Distance(SamplePoints[counter-2],SamplePoints[counter-1]);
 			}			
 	

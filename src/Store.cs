@@ -40,12 +40,12 @@ public class Store : MonoBehaviour
 		MainCamera=(Camera)MC.GetComponent(typeof(Camera));
 		
 		Font F=MenuFont;
-		Font BigFont=SmallFont;
+		Font NameFont=SmallFont;
 		if(GCinterface.ScreenResolution==Interface._ScreenResolution.iPad ||
 				  GCinterface.ScreenResolution==Interface._ScreenResolution.iPhone4)
 		{
 			F=MenuFontX2;
-			BigFont=MenuFont;
+			NameFont=MenuFont;
 		}
 		
 		// The scroll range [-300,0] and the step XModulo are scaled by the screen's XRatio. For
@@ -78,7 +78,7 @@ public class Store : MonoBehaviour
 	   		GC.TextActive(G,true);
 			GC.TextAlign(G,TextAlignment.Center,TextAnchor.MiddleCenter);
 			GC.SetTextColour(G,Color.white);
-			GC.SetFont(G,BigFont);
+			GC.SetFont(G,NameFont);
 			GC.SetText(G,"...");
 			GC.SetImageColour(G,new Color(0.1f,0.1f,0.1f,0.6f));
 			GC.SetScale(G,0.75f,0.75f);

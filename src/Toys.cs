@@ -81,7 +81,7 @@ public class Toys : MonoBehaviour {
 		Renderer r=go.GetComponentInChildren<Renderer>();
 		Bounds B=r.bounds;
 		
-		bool trying=false;
+		bool fits=false;
 		int loop=10;
 		do
 		{
@@ -90,15 +90,15 @@ public class Toys : MonoBehaviour {
 		
 			//put it on the ground
 			B.center=new Vector3(RangeX,0,RangeZ);
-			trying=CheckOverlap(B);
+			fits=CheckOverlap(B);
 		
 			//Better drop it
 			B.center=new Vector3(RangeX,B.size.y/2,RangeZ);
 			loop--;
 		}
-		while(!trying && loop>=0);
+		while(!fits && loop>=0);
 		
-		if(!trying)
+		if(!fits)
 		{
 			go.active=false;
 			return;

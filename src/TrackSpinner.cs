@@ -75,9 +75,9 @@ public class TrackSpinner : MonoBehaviour
     // ResetCenter. For example, a max of (40, y, 10) gives scale 20/40 = 0.5 on x and z, with
     // height unscaled.
     float x = Mathf.Abs(bb.max.x);
-    float y = Mathf.Abs(bb.max.z);
-    float max = y;
-    if(x > y) max = x;
+    float z = Mathf.Abs(bb.max.z);
+    float max = z;
+    if(x > z) max = x;
 
     float sc = StandardScale / max;
     return new Vector3(sc,1,sc);
