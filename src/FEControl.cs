@@ -228,10 +228,10 @@ public class FEControl : MonoBehaviour {
 		GCinterface.ReceivedTrack = _track;
 		// The first character is the lap count, e.g. "3..." gives 3 laps; a non-digit gives 0. The
 		// full string is stored unchanged.
-		string Chop1 = _track[0]+"";
+		string LapDigit = _track[0]+"";
 		try
 		{
-			GCinterface.ReceivedLaps = System.Convert.ToInt32(Chop1);
+			GCinterface.ReceivedLaps = System.Convert.ToInt32(LapDigit);
 		} catch
 		{
 			GCinterface.ReceivedLaps = 0;
